@@ -37,8 +37,7 @@ namespace KSoTipacWCF
 
         static void Main(string[] args)
         {
-            Iniciar(args[0]);
-            Console.WriteLine("KSoTipacWCF escuchando en net.tcp://" + args[0] + "/KSoTipacWCF");
+            Console.WriteLine("KSoTipacWCF escuchando en " + Iniciar(args[0]).Description.Endpoints[0].Address);
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
         #endregion

@@ -38,7 +38,15 @@ namespace KactusDiscovery
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + value + "/" + typeof(T).Name.Substring(1));
             T canal = factory.CreateChannel();
-            ((IClientChannel)canal).Open();
+            try
+            {
+                ((IClientChannel)canal).Open();
+            }
+            catch (Exception)
+            {
+                factory.Abort();
+                throw;
+            }
             return canal;
         }
         #endregion

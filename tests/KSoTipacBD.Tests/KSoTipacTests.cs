@@ -130,14 +130,17 @@ namespace KSoTipacBD.Tests
         [Fact]
         public void Reconexion_VuelveAEntrar_oDaElErrorDelLogin()
         {
-            KSoTipac kactusMidas = Conectar(), kactusSQL = Conectar(), kactusSinClave = Conectar("");
+            KSoTipac kactusMidas = Conectar(), kactusDelta = Conectar(), kactusSQL = Conectar(), kactusSinClave = Conectar("");
             int vErrores, vRegistros;
             object vOwnerData = null, vParams = DBNull.Value, vDataOUT;
             string vStError;
             ((Midas.IAppServer)kactusMidas).AS_ApplyUpdates("dspReconexion", "antes", 0, out vErrores, ref vOwnerData);
             g_host.Close();
             g_host = KSoTipacWCF.KSoTipacWCF.Iniciar(Direccion);
+            // Tras el tiempo de espera ni el delta ni la sentencia se reenvian; la sesion nueva queda para la siguiente llamada.
+            Assert.Throws<COMException>(() => ((Midas.IAppServer)kactusDelta).AS_ApplyUpdates("dspReconexion", "despues", 0, out vErrores, ref vOwnerData));
             Assert.Equal("antes", ((Midas.IAppServer)kactusMidas).AS_GetRecords("dspReconexion", -1, out vRegistros, 0, "", ref vParams, ref vOwnerData));
+            Assert.Throws<COMException>(() => kactusSQL.EjecutarSQL(new object[] { "SELECT 2" }, out vDataOUT, out vStError));
             Assert.Equal(0, kactusSQL.EjecutarSQL(new object[] { "SELECT 2" }, out vDataOUT, out vStError));
             Assert.Equal("Falta la clave del usuario juan", Assert.Throws<COMException>(() => kactusSinClave.EjecutarSQL(new object[] { "SELECT 3" }, out vDataOUT, out vStError)).Message);
         }

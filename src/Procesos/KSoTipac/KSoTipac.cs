@@ -127,6 +127,8 @@ namespace KSoTipacBD
             g_valueA = valueA;
             g_valueB = valueB;
             ServiceWrapper<ServiceReference.IKSoTipacWCF> service = new ServiceWrapper<IKSoTipacWCF>(valueA, valueB);
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = service.Channel;
         }
 
@@ -176,12 +178,7 @@ namespace KSoTipacBD
             catch (TimeoutException err)
             {
                 InicializaServer();        
-                object vDat;
-                vDat = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (vDat == null)
-                    return System.DBNull.Value;
-                else
-                    return vDat;
+                throw new COMException(err.GetType().FullName + Message);
             }
             catch (Exception err)
             {
@@ -591,14 +588,10 @@ namespace KSoTipacBD
                 pDataOUT = p_dataOUT3;
                 return vdata2; 
             }
-            catch (TimeoutException )
+            catch (TimeoutException err)
             {
                 InicializaServer();
-                object[] p_dataIN2 = (object[])pDataIN;
-                object[] p_dataOUT3;
-                int vdata2 = com.EjecutarSQL(p_dataIN2, out p_dataOUT3, out pStError);
-                pDataOUT = p_dataOUT3;
-                return vdata2;  
+                throw new COMException(err.GetType().FullName + "  " + Message);
             }
             catch (Exception err)
             {

@@ -1,5 +1,6 @@
 #region Namespaces
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using Xunit;
@@ -10,20 +11,30 @@ namespace KSoTipacBD.Tests
     /// <summary>
     /// Un test por trabajo de KSoTipac, llamado como lo llama el cliente COM, contra el stand-in KSoTipacWCF publicado en este proceso.
     /// </summary>
-    public class KSoTipacTests
+    public class KSoTipacTests : IDisposable
     {
         const string Direccion = "127.0.0.1:8790";
         const string SinServidor = "127.0.0.1:8791";
         static ServiceHost g_host = KSoTipacWCF.KSoTipacWCF.Iniciar(Direccion);
+        readonly List<KSoTipac> g_conexiones = new List<KSoTipac>();
 
-        private static KSoTipac Conectar(string pStClave = "secreto")
+        private KSoTipac Conectar(string pStClave = "secreto")
         {
             KSoTipac kactus = new KSoTipac();
+            g_conexiones.Add(kactus);
             kactus.Set_Appserver(Direccion, Direccion);
             object vDataOUT;
             string vTxtError;
             kactus.ProgramLogin(new object[] { "KACTUS", "KSOPRUEB", "juan", "5", pStClave, "1.0" }, out vDataOUT, out vTxtError);
             return kactus;
+        }
+
+        /// <summary>
+        /// Cierra las sesiones del test: bajo Mono el stand-in no abre mas de diez a la vez.
+        /// </summary>
+        public void Dispose()
+        {
+            g_conexiones.ForEach(k => k.Dispose());
         }
 
         [Fact]

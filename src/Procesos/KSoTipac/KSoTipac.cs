@@ -126,7 +126,7 @@ namespace KSoTipacBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            ServiceWrapper<ServiceReference.IKSoTipacWCF> service = new ServiceWrapper<IKSoTipacWCF>(valueA, valueB);
+            ServiceWrapper<IKSoTipacWCF> service = new ServiceWrapper<IKSoTipacWCF>(valueA, valueB);
             if (com != null)
                 ((IClientChannel)com).Abort();
             com = service.Channel;
@@ -372,9 +372,8 @@ namespace KSoTipacBD
             try
             {
                 g_data_in = p_data_in;
-                object[] p_dataIN = (object[])p_data_in;
                 object[] p_dataOUT2;
-                int vdata = com.ProgramLogin(p_dataIN, out p_dataOUT2, out p_txtError);
+                int vdata = com.ProgramLogin((object[])p_data_in, out p_dataOUT2, out p_txtError);
                 p_data_out = p_dataOUT2;
                 return vdata;
             }
@@ -396,7 +395,7 @@ namespace KSoTipacBD
             }
             catch (Exception err)
             {
-                throw new System.Runtime.InteropServices.COMException(err.Message);
+                throw new COMException(err.Message);
             }
         }
 
@@ -488,9 +487,8 @@ namespace KSoTipacBD
         {
             try
             {
-                object[] pArrPrograma2 = (object[])pArrPrograma;
                 object[] pDataTemp;
-                com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out pDataTemp);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataTemp);
                 pDataOUT = pDataTemp;
             }
             catch (System.ServiceModel.FaultException err)
@@ -515,9 +513,7 @@ namespace KSoTipacBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                int vdata = com.GenerarRMT(pDataIN2);
-                return vdata;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException err)
             {
@@ -541,8 +537,7 @@ namespace KSoTipacBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                com.AsignaEmpresa(pDataIN2);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException err)
             {
@@ -564,14 +559,12 @@ namespace KSoTipacBD
 
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] p_dataIN;
             object[] p_dataOUT2;
             int vdata;
 
             try
             {
-                p_dataIN = (object[])pDataIN;
-                vdata = com.EjecutarSQL(p_dataIN, out p_dataOUT2, out pStError);
+                vdata = com.EjecutarSQL((object[])pDataIN, out p_dataOUT2, out pStError);
                 pDataOUT = p_dataOUT2;
                 return vdata;
             }
@@ -582,11 +575,9 @@ namespace KSoTipacBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object[] p_dataIN2 = (object[])pDataIN;
-                object[] p_dataOUT3;
-                int vdata2 = com.EjecutarSQL(p_dataIN2, out p_dataOUT3, out pStError);
-                pDataOUT = p_dataOUT3;
-                return vdata2; 
+                vdata = com.EjecutarSQL((object[])pDataIN, out p_dataOUT2, out pStError);
+                pDataOUT = p_dataOUT2;
+                return vdata; 
             }
             catch (TimeoutException err)
             {
